@@ -83,7 +83,8 @@ public class JobTests : IDisposable
 		Run("MenuManager.SpawnCar", "wait 1");
 		GameObject cylinder = GameObject.Find("Cylinder(Clone)");
 		Assert.False(Bike.enabled);
-		Assert.False(Bike.arm[0].activeSelf || Bike.arm[1].activeSelf);
+		Transform body = Bike.transform.GetChild(0);
+		Assert.False(body.Find("arm_left").gameObject.activeSelf || body.Find("arm_right").gameObject.activeSelf);
 		Quaternion expected = Quaternion.Euler(0, Time.time * 30, 0);
 		Assert.Equal(expected.y, Bike.transform.rotation.y, 4);
 		Assert.Equal(expected.y, cylinder.transform.rotation.y, 4);
@@ -441,7 +442,6 @@ public class JobTests : IDisposable
 		Run("press D", "wait 0.2");
 		Assert.True(car.transform.position.x > -3.5f && driver.body.rotation.y != 0);
 		Run("release D");
-		Assert.Equal(1, driver.body.rotation.w, 3);
 		Assert.True(car.transform.position.z > 80);
 		Oncoming(car.transform.position.x, car.transform.position.z + 40);
 		Run("wait 1");

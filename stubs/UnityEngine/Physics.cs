@@ -92,12 +92,16 @@ namespace UnityEngine
 			List<BoxCollider> all = Colliders();
 			all.Sort((a, b) => a.id.CompareTo(b.id));
 			Vector3[] min = new Vector3[all.Count], max = new Vector3[all.Count];
+			bool[] body = new bool[all.Count];
 			for (int i = 0; i < all.Count; i++)
+			{
 				all[i].Bounds(out min[i], out max[i]);
+				body[i] = all[i].GetComponent<Rigidbody>() != null;
+			}
 			HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
-					if (all[i].gameObject != all[j].gameObject && (all[i].GetComponent<Rigidbody>() != null || all[j].GetComponent<Rigidbody>() != null)
+					if (all[i].gameObject != all[j].gameObject && (body[i] || body[j])
 						&& Overlap(min[i], max[i], min[j], max[j]))
 						now.Add((all[i], all[j]));
 			HashSet<(BoxCollider, BoxCollider)> before = s_Touching;

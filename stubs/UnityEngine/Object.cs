@@ -22,9 +22,12 @@ namespace UnityEngine
 		public override bool Equals(object o) { return base.Equals(o); }
 		public override int GetHashCode() { return id; }
 
+		// The game object itself, or the one a component sits on.
+		internal static GameObject GameObjectOf(Object o) { return o as GameObject ?? (o as Component).gameObject; }
+
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			Transform t = (original as GameObject ?? (original as Component).gameObject).transform;
+			Transform t = GameObjectOf(original).transform;
 			return PlayerLoop.Clone(original, t.position, t.rotation);
 		}
 
@@ -37,7 +40,7 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			Transform t = (target as GameObject ?? (target as Component).gameObject).transform;
+			Transform t = GameObjectOf(target).transform;
 			while (t.parent != null)
 				t = t.parent;
 			t.gameObject.kept = true;
@@ -183,7 +186,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 localEulerAngles { set { localRotation = Quaternion.Euler(value); } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public Transform Find(string name) { return children.Find(c => c.gameObject.name == name); }
 

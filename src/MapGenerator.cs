@@ -41,24 +41,24 @@ public class MapGenerator : MonoBehaviour {
 		{
 			// The integer Random.Range excludes its upper bound, so the last prefab in the array
 			// is never chosen.
-			GameObject _block = Instantiate (block_Jungle [Random.Range (0, block_Jungle.Length -1)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Jungle [Random.Range (0, block_Jungle.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
 			// Child 3 of each block prefab marks where the next block begins; every block prefab
 			// needs at least four children.
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 		if (PlayerPrefs.GetInt ("currmap") == 3)
 		{
-			GameObject _block = Instantiate (block_Winter [Random.Range (0, block_Winter.Length -1)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Winter [Random.Range (0, block_Winter.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 		if (PlayerPrefs.GetInt ("currmap") == 1)
 		{
-			GameObject _block = Instantiate (block_Desert [Random.Range (0, block_Desert.Length -1)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Desert [Random.Range (0, block_Desert.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 		if (PlayerPrefs.GetInt ("currmap") == 2)
 		{
-			GameObject _block = Instantiate (block_Grass [Random.Range (0, block_Grass.Length -1)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Grass [Random.Range (0, block_Grass.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 	}
@@ -77,13 +77,13 @@ public class MapGenerator : MonoBehaviour {
 				
 				if (a == 0)
 				{
-					Instantiate (botsCar[Random.Range(0,botsCar.Length-1)], new Vector3 (line[Random.Range(0,2)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
+					Instantiate (botsCar[Random.Range(0,botsCar.Length)], new Vector3 (line[Random.Range(0,2)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
 				}
 				if (a == 1)
 				{
 					// In two-way mode cars in the second pair of lanes are turned 180 degrees to
 					// drive toward the player.
-					Instantiate (botsCar[Random.Range(0,botsCar.Length-1)], new Vector3 (line[Random.Range(2,4)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 180, 0));
+					Instantiate (botsCar[Random.Range(0,botsCar.Length)], new Vector3 (line[Random.Range(2,4)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 180, 0));
 				}
 			}
 		}
@@ -96,13 +96,13 @@ public class MapGenerator : MonoBehaviour {
 				
 				if (a == 0)
 				{
-					Instantiate (botsCar[Random.Range(0,botsCar.Length-1)], new Vector3 (line[Random.Range(0,2)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
+					Instantiate (botsCar[Random.Range(0,botsCar.Length)], new Vector3 (line[Random.Range(0,2)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
 				}
 				if (a == 1)
 				{
 					// Outside mode 2 both sides face forward, giving one-way traffic on all four
 					// lanes.
-					Instantiate (botsCar[Random.Range(0,botsCar.Length-1)], new Vector3 (line[Random.Range(2,4)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
+					Instantiate (botsCar[Random.Range(0,botsCar.Length)], new Vector3 (line[Random.Range(2,4)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
 				}
 			}
 		}

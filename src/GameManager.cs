@@ -123,6 +123,7 @@ public class GameManager : MonoBehaviour {
 			// Dropping below max speed resets the multiplier, so the bonus needs unbroken
 			// top-speed time.
 			_hightSpeed = 0;
+			Score_icone.text = Mathf.Round(player.transform.position.z * pl_controller.prestige + totalscore).ToString();
 		}
 		totalDistance = player.transform.position.z;
 		Speed_icone.text = Mathf.RoundToInt(pl_controller.speed+24).ToString() +" Km/h";

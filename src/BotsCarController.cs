@@ -103,7 +103,7 @@ public class BotsCarController : MonoBehaviour
 				if(movingspeed > 0)
 				{
 					
-					movingspeed -= Time.deltaTime * 1000f / (hit.transform.position.z - _tr.position.z);
+					movingspeed = Mathf.Max(0f, movingspeed - Time.deltaTime * 1000f / (hit.transform.position.z - _tr.position.z));
 				}
 			}
 			else if (movingspeed < 50)

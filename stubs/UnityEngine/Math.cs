@@ -113,6 +113,7 @@ namespace UnityEngine
 	{
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static float Max(float a, float b) { return Math.Max(a, b); }
 	}
 
 	public static class Random

@@ -69,7 +69,7 @@ public class PlayerCarController : MonoBehaviour
         	if(ThisTransform.position.x < 7.5f)
         	{
            		ThisTransform.Translate(Vector3.right *Time.deltaTime *handling);
-				body.rotation = Quaternion.Euler(body.rotation.x ,
+				body.rotation = Quaternion.Euler(body.eulerAngles.x ,
                                  3f ,
                                  3f );
            	}
@@ -79,7 +79,7 @@ public class PlayerCarController : MonoBehaviour
 			if(ThisTransform.position.x > -7.5f)
         	{
            		ThisTransform.Translate(-Vector3.right *Time.deltaTime *handling);
-				body.rotation = Quaternion.Euler(body.rotation.x ,
+				body.rotation = Quaternion.Euler(body.eulerAngles.x ,
                                  -3f ,
                                  -3f );
            	}
@@ -88,7 +88,7 @@ public class PlayerCarController : MonoBehaviour
 		// With both directions held the body tilt cancels to level.
 		if(Input.GetKey(KeyCode.D) && Input.GetKey(KeyCode.A)|| gm.r && gm.l)
 		{
-			body.rotation = Quaternion.Euler(body.rotation.x ,
+			body.rotation = Quaternion.Euler(body.eulerAngles.x ,
                                  0 ,
                                  0 );
 		}
@@ -102,8 +102,8 @@ public class PlayerCarController : MonoBehaviour
 	//Ускорение
 	void Accelerate()
 	{
-		// Without the forward flag, speed drops 10 units per second until it reaches 1.
-		if(speed > 1 && gm.f == false)
+		// Without the forward key or flag, speed drops 10 units per second until it reaches 1.
+		if(speed > 1 && gm.f == false && Input.GetKey(KeyCode.W) == false)
         {
 			speed -= Time.deltaTime *10;
 		}

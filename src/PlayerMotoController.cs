@@ -114,7 +114,7 @@ public class PlayerMotoController : MonoBehaviour
 
 	void Accelerate()
 	{
-		if(speed > 1 && gm.f == false)
+		if(speed > 1 && gm.f == false && Input.GetKey(KeyCode.W) == false)
         {
 			speed -= Time.deltaTime *10;
 		}
@@ -145,6 +145,7 @@ public class PlayerMotoController : MonoBehaviour
 		ThisTransform.rotation = Quaternion.Euler(0 ,
                                  0 ,
                                  0 );
+		rb.velocity = new Vector3(0,0,0);
 	}
 
 	void OnCollisionEnter(Collision coll)

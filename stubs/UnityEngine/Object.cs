@@ -185,6 +185,20 @@ namespace UnityEngine
 			set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 
+		// The angles that Quaternion.Euler turns back into the world rotation, each in 0..360.
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				Quaternion q = rotation;
+				double x = Math.Asin(Math.Clamp(2 * (q.w * q.x - q.y * q.z), -1, 1));
+				double y = Math.Atan2(2 * (q.x * q.z + q.w * q.y), 1 - 2 * (q.x * q.x + q.y * q.y));
+				double z = Math.Atan2(2 * (q.x * q.y + q.w * q.z), 1 - 2 * (q.x * q.x + q.z * q.z));
+				return new Vector3(Degrees(x), Degrees(y), Degrees(z));
+			}
+		}
+
+		static float Degrees(double radians) { return (float)((radians * 180 / Math.PI + 360) % 360); }
 		public Vector3 localEulerAngles { set { localRotation = Quaternion.Euler(value); } }
 		public Transform GetChild(int index) { return children[index]; }
 		public Transform Find(string name) { return children.Find(c => c.gameObject.name == name); }

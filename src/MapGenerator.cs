@@ -39,8 +39,6 @@ public class MapGenerator : MonoBehaviour {
 		//Стартовые локации
 		if (PlayerPrefs.GetInt ("currmap") == 0)
 		{
-			// The integer Random.Range excludes its upper bound, so the last prefab in the array
-			// is never chosen.
 			GameObject _block = Instantiate (block_Jungle [Random.Range (0, block_Jungle.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
 			// Child 3 of each block prefab marks where the next block begins; every block prefab
 			// needs at least four children.

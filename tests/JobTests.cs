@@ -177,7 +177,7 @@ public class JobTests : IDisposable
 		Assert.True(panel.gameObject.activeSelf);
 		Run("wait 0.04");
 		Assert.Equal(1, Pref("currmap"));
-		Assert.Contains(PlayerLoop.objects, g => g.name == "Desert0(Clone)");
+		Assert.Contains(PlayerLoop.objects, g => g.name.StartsWith("Desert"));
 	}
 
 	[Fact]

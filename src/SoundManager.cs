@@ -41,7 +41,7 @@ public class SoundManager : MonoBehaviour
 		if(FindObjectOfType<PlayerMotoController>().speed*50/maxSpeed < 50)
 			aud.pitch = 0.6f + FindObjectOfType<PlayerMotoController>().speed*50/maxSpeed/30 + FindObjectOfType<PlayerMotoController>().addSpeed;
 		else
-			aud.pitch = 0.6f + FindObjectOfType<PlayerMotoController>().speed*50/maxSpeed/30 + FindObjectOfType<PlayerMotoController>().addSpeed;
+			aud.pitch = 0.6f + 50f/30 + FindObjectOfType<PlayerMotoController>().addSpeed;
 
 		// Volume follows speed only below top speed, reaching about 0.37 at the top.
 		if(FindObjectOfType<PlayerMotoController>().speed*50/maxSpeed < 50)

@@ -6,12 +6,12 @@ public class CameraController : MonoBehaviour
 	private Transform aim;
 	private bool isCrash;
 	private float speed;
-	private GameObject foo;
+	private GameObject marker;
 	private float crashpoint;
 	void Start () 
 	{
 		aim = GameObject.FindGameObjectWithTag ("Player").transform;
-		foo = new GameObject();
+		marker = new GameObject();
 	}
 	void FixedUpdate()
 	{
@@ -35,20 +35,20 @@ public class CameraController : MonoBehaviour
 		{
 			// After a crash, the marker keeps moving forward and the camera stays 9 units behind
 			// it.
-			foo.transform.Translate(Vector3.forward * (Time.deltaTime * speed + 0.1f));
+			marker.transform.Translate(Vector3.forward * (Time.deltaTime * speed + 0.1f));
 			
-			transform.position = new Vector3(transform.position.x, transform.position.y, foo.transform.position.z - 9f);
+			transform.position = new Vector3(transform.position.x, transform.position.y, marker.transform.position.z - 9f);
 		}
 	}
 	/// <summary>
-	/// v is the z position the marker starts from after a crash.
+	/// crashZ is the z position the marker starts from after a crash.
 	/// </summary>
-	public void Speed(float spd, float v)
+	public void Speed(float spd, float crashZ)
 	{
 		isCrash = true;
 		speed = spd;
-		foo.transform.position = new Vector3(0 ,0 ,v);
-		crashpoint = v;
+		marker.transform.position = new Vector3(0 ,0 ,crashZ);
+		crashpoint = crashZ;
 		
 	}
 	

@@ -71,13 +71,13 @@ public class MapGenerator : MonoBehaviour {
 			for (int i = 0; i < Random.Range(0,5); i++) 
 			{
 				
-				int a = Random.Range (0, 2);
+				int side = Random.Range (0, 2);
 				
-				if (a == 0)
+				if (side == 0)
 				{
 					Instantiate (botsCar[Random.Range(0,botsCar.Length)], new Vector3 (line[Random.Range(0,2)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
 				}
-				if (a == 1)
+				if (side == 1)
 				{
 					// In two-way mode cars in the second pair of lanes are turned 180 degrees to
 					// drive toward the player.
@@ -90,13 +90,13 @@ public class MapGenerator : MonoBehaviour {
 			for (int i = 0; i < Random.Range(0,5); i++) 
 			{
 				
-				int a = Random.Range (0, 2);
+				int side = Random.Range (0, 2);
 				
-				if (a == 0)
+				if (side == 0)
 				{
 					Instantiate (botsCar[Random.Range(0,botsCar.Length)], new Vector3 (line[Random.Range(0,2)] + Random.Range (0, 1.0f), 0, player.position.z + Random.Range (150f, 300f)), Quaternion.Euler(0, 0, 0));
 				}
-				if (a == 1)
+				if (side == 1)
 				{
 					// Outside mode 2 both sides face forward, giving one-way traffic on all four
 					// lanes.

@@ -78,7 +78,7 @@ public class GameManager : MonoBehaviour {
 		Time.timeScale = 1.0f;
 		// The bike index read from "currCar" selects the prefab and also keys every stat lookup
 		// below, so both must agree.
-		player = Instantiate(PlayerCars[PlayerPrefs.GetInt("currCar")],new Vector3(0,0,10), Quaternion.identity) as GameObject;
+		player = Instantiate(PlayerCars[PlayerPrefs.GetInt("currCar")],new Vector3(0,0,10), Quaternion.identity);
 		pl_controller = player.GetComponent<PlayerMotoController>(); 
 		//========УСТАНОВКА ПАРАМЕТРОВ
 		pl_controller.maxSpeed = PlayerPrefs.GetInt("MaxSpeedCar" + PlayerPrefs.GetInt("currCar"));

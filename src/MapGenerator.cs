@@ -39,24 +39,24 @@ public class MapGenerator : MonoBehaviour {
 		//Стартовые локации
 		if (PlayerPrefs.GetInt ("currmap") == 0)
 		{
-			GameObject _block = Instantiate (block_Jungle [Random.Range (0, block_Jungle.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Jungle [Random.Range (0, block_Jungle.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0));
 			// Child 3 of each block prefab marks where the next block begins; every block prefab
 			// needs at least four children.
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 		if (PlayerPrefs.GetInt ("currmap") == 3)
 		{
-			GameObject _block = Instantiate (block_Winter [Random.Range (0, block_Winter.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Winter [Random.Range (0, block_Winter.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0));
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 		if (PlayerPrefs.GetInt ("currmap") == 1)
 		{
-			GameObject _block = Instantiate (block_Desert [Random.Range (0, block_Desert.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Desert [Random.Range (0, block_Desert.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0));
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 		if (PlayerPrefs.GetInt ("currmap") == 2)
 		{
-			GameObject _block = Instantiate (block_Grass [Random.Range (0, block_Grass.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0)) as GameObject;
+			GameObject _block = Instantiate (block_Grass [Random.Range (0, block_Grass.Length)], new Vector3(spawnPoint.x, spawnPoint.y, spawnPoint.z + 20), Quaternion.Euler (270, -90, 0));
 			spawnPoint = new Vector3 (_block.transform.GetChild (3).position.x, _block.transform.GetChild (3).position.y, _block.transform.GetChild (3).position.z);
 		}
 	}

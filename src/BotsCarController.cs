@@ -64,7 +64,7 @@ public class BotsCarController : MonoBehaviour
 			Destroy(gameObject);
 			Destroy (coll.gameObject);
 		}
-		rb.velocity = new Vector3 (0, 0, 0) ;
+		rb.velocity = Vector3.zero;
 		wheelspeed = 0; 
 		movingspeed = 0; 
 		crash = true;

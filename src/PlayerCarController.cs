@@ -152,7 +152,7 @@ public class PlayerCarController : MonoBehaviour
 		ThisTransform.rotation = Quaternion.Euler(0 ,
                                  0 ,
                                  0 );
-		rb.velocity = new Vector3(0,0,0);
+		rb.velocity = Vector3.zero;
 		for(int i = 0; i < wheel.Length; i++)
 		{
 			wheel[i].Rotate(Vector3.right,Time.deltaTime *Wheelspeed);

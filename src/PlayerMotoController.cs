@@ -145,7 +145,7 @@ public class PlayerMotoController : MonoBehaviour
 		ThisTransform.rotation = Quaternion.Euler(0 ,
                                  0 ,
                                  0 );
-		rb.velocity = new Vector3(0,0,0);
+		rb.velocity = Vector3.zero;
 	}
 
 	void OnCollisionEnter(Collision coll)

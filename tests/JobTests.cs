@@ -60,7 +60,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M1_FirstStartSeedsTheSave_ALaterStartKeepsIt()
+	public void FirstStartSeedsTheSave_ALaterStartKeepsIt()
 	{
 		Assert.Equal(0, Pref("money"));
 		for (int i = 0; i < 10; i++)
@@ -78,7 +78,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M2_GarageTurntableTurnsTheBikeAndCylinder()
+	public void GarageTurntableTurnsTheBikeAndCylinder()
 	{
 		Run("MenuManager.SpawnCar", "wait 1");
 		GameObject cylinder = GameObject.Find("Cylinder(Clone)");
@@ -94,7 +94,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M3_BrowseOntoALockedBikeAndBack()
+	public void BrowseOntoALockedBikeAndBack()
 	{
 		Run("MenuManager.SpawnCar");
 		Assert.False(Menu.arrowLeft.activeSelf);
@@ -116,7 +116,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M4_BuyABikeWithMoneyEqualToItsPrice_NotWithLess()
+	public void BuyABikeWithMoneyEqualToItsPrice_NotWithLess()
 	{
 		PlayerPrefs.SetInt("money", 1000);
 		Run("MenuManager.SpawnCar", "MenuManager.Next", "click Buy");
@@ -130,7 +130,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M5_UpgradesChargeAndRaiseEachStat_OnlyForAnOwnedBike()
+	public void UpgradesChargeAndRaiseEachStat_OnlyForAnOwnedBike()
 	{
 		PlayerPrefs.SetInt("money", 2000);
 		Run("MenuManager.SpawnCar", "click btn_UpGrade");
@@ -146,7 +146,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M5_M6_UpgradeNeedsMoneyAbovePrice_StopsAtFive_LabelsShowTheSave()
+	public void UpgradeNeedsMoneyAbovePrice_StopsAtFive_LabelsShowTheSave()
 	{
 		PlayerPrefs.SetInt("money", 400);
 		Run("MenuManager.SpeedUpGrade");
@@ -162,7 +162,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M7_BuyAMap_SetMapPlaysOnlyAnOwnedOne()
+	public void BuyAMap_SetMapPlaysOnlyAnOwnedOne()
 	{
 		PlayerPrefs.SetInt("money", 10000);
 		Run("MenuManager.SetMap 1");
@@ -181,7 +181,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M9_A1_PlayLogsTheEvent_FlurryIsKeptAndLogsEvents()
+	public void PlayLogsTheEvent_FlurryIsKeptAndLogsEvents()
 	{
 		Flurry flurry = Find<Flurry>();
 		Assert.Equal(new[] { "iosFreeApiKey", "androidGooglePlayApiKey" }, new[] { flurry.iosApiKey, flurry.androidApiKey });
@@ -199,7 +199,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void M10_MusicLicenceToggles_YoutubeOpens_CloseQuits()
+	public void MusicLicenceToggles_YoutubeOpens_CloseQuits()
 	{
 		Run("click muslicen");
 		Assert.True(Menu.mustext.activeSelf);
@@ -225,7 +225,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G1_GameSpawnsTheSelectedBikeWithItsSavedStats()
+	public void GameSpawnsTheSelectedBikeWithItsSavedStats()
 	{
 		PlayerPrefs.SetInt("money", 1500);
 		Run("MenuManager.SpawnCar", "MenuManager.Next", "MenuManager.BuyACar", "MenuManager.SpeedUpGrade", "MenuManager.DestroyCar");
@@ -238,7 +238,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G2_G10_RideSteersWithinTheRoad_CameraFollows()
+	public void RideSteersWithinTheRoad_CameraFollows()
 	{
 		StartGame();
 		ClearTraffic();
@@ -258,7 +258,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G3_RoadIsLaidAheadAsOneRoad_OldBlocksGo()
+	public void RoadIsLaidAheadAsOneRoad_OldBlocksGo()
 	{
 		StartGame();
 		Run("press W", "wait 15");
@@ -273,7 +273,7 @@ public class JobTests : IDisposable
 	[Theory]
 	[InlineData(0)]
 	[InlineData(2)]
-	public void G4_M8_TrafficInTheLanes_OncomingOnlyInModeTwo(int mode)
+	public void TrafficInTheLanes_OncomingOnlyInModeTwo(int mode)
 	{
 		Run("MenuManager.GameMode " + mode);
 		Assert.Equal(mode, Pref("GameMode"));
@@ -299,7 +299,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G4_BotsBrakeBehindABot_TwoThatTouchAtOnceAreRemoved()
+	public void BotsBrakeBehindABot_TwoThatTouchAtOnceAreRemoved()
 	{
 		StartGame();
 		ClearTraffic();
@@ -320,7 +320,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G5_ScoreHud_OvertakeBanksOnlyAtTopSpeed()
+	public void ScoreHud_OvertakeBanksOnlyAtTopSpeed()
 	{
 		StartGame();
 		ClearTraffic();
@@ -339,7 +339,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G6_G7_G9_G10_CrashEndsTheRunAndSavesTheMoney_DoubleMoneyAddsItAgain()
+	public void CrashEndsTheRunAndSavesTheMoney_DoubleMoneyAddsItAgain()
 	{
 		StartGame();
 		Run("press W", "wait 2");
@@ -374,7 +374,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G6_ATouchBelowHalfMaxSpeedEndsNothing()
+	public void ATouchBelowHalfMaxSpeedEndsNothing()
 	{
 		StartGame();
 		ClearTraffic();
@@ -385,7 +385,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G8_PauseResumeReplayAndMenu()
+	public void PauseResumeReplayAndMenu()
 	{
 		StartGame();
 		Run("click pause");
@@ -403,7 +403,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void G9_EngineSoundFollowsSpeedAndSteering_StopSoundStopsIt()
+	public void EngineSoundFollowsSpeedAndSteering_StopSoundStopsIt()
 	{
 		StartGame();
 		ClearTraffic();
@@ -422,7 +422,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void C1_CarDriverDrivesAndCrashesIntoABot()
+	public void CarDriverDrivesAndCrashesIntoABot()
 	{
 		StartGame();
 		ClearTraffic();
